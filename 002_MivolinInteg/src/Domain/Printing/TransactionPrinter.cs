@@ -1,0 +1,30 @@
+using Mivolin.Integ.Domain.Printing;
+using Mivolin.Integ.Domain.Utilities;
+using Mivolin.Common.Utility;
+
+
+namespace Mivolin.Integ.Domain.Printing
+{
+  [CoverageEx]
+  public class TransactionPrinter : ITransactionPrinter
+  {
+    /// <summary>
+    /// Values matched against the PrinterType setting; LOCAL means printing is done by the POS.
+    /// </summary>
+    public const string LOCAL = "POS";
+    public const string TERMINAL = "TERMINAL";
+    private readonly Mivolin.Integ.Domain.Utilities.IMivolinConfigurationProvider _config;
+
+    public TransactionPrinter(Mivolin.Integ.Domain.Utilities.IMivolinConfigurationProvider config)
+    {
+      _config = config;
+    }
+
+    /// <summary>
+    /// Intentionally does nothing; receipts go out through COMPrinter.
+    /// </summary>
+    public void PrintReceipt(Receipt receipt)
+    {
+    }
+  }
+}
