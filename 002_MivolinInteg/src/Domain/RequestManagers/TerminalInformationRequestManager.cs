@@ -1,6 +1,5 @@
 using System.Net;
 using System.Xml;
-using Mivolin.Common.Api;
 using Mivolin.Integ.Domain.RequestManagers.Requests;
 using Mivolin.Integ.Domain.RequestManagers.Responses;
 using Mivolin.Integ.Domain.Utilities;

@@ -1,0 +1,14 @@
+namespace Mivolin.Integ.Domain.RequestManagers
+{
+    public enum StartRequestType
+    {
+        Purchase,
+        Refund,
+        OpenTab,
+        BulkBill,
+        FullyPaid,
+        PartPaid,
+        HealthpointClaim,
+        HealthpointCancel
+    }
+}

@@ -1,0 +1,10 @@
+using System.Xml;
+
+namespace Mivolin.Integ.Domain.Utilities
+{
+    public interface IHttpResponse
+    {
+        string GetResponseText();
+        XmlDocument GetResponseXml();
+    }
+}

@@ -1,0 +1,11 @@
+using System.Runtime.InteropServices;
+
+namespace Mivolin.Integ
+{
+    [ComVisible(true), Guid("CA4D3769-CBDF-4E74-848B-94EF85069F02"), InterfaceType(ComInterfaceType.InterfaceIsDual)]
+    public interface ITerminalAdapter
+    {
+        void Pair();
+        string GetTerminalInformation();
+    }
+}
