@@ -38,6 +38,7 @@ namespace Mivolin.Integ
       container.AddComponent("completion.request.manager", typeof(ICompletionRequestManager), typeof(CompletionRequestManager));
       container.AddComponent("manual.settlement.request.manager", typeof(IManualSettlementRequestManager), typeof(ManualSettlementRequestManager));
       container.AddComponent("reconciliation.report.request.manager", typeof(IReconciliationReportingRequestManager), typeof(ReconciliationReportRequestManager));
+      container.AddComponent("transaction.status.request.manager", typeof(ITransactionStatusRequestManager), typeof(TransactionStatusRequestManager));
       container.AddComponent("afterpay.refund.request.manager", typeof(IAfterpayRefundRequestManager), typeof(AfterpayRefundRequestManager));
 
       container.AddComponent("com.caller", typeof(ICOMCaller), typeof(COMCaller));
@@ -46,6 +47,7 @@ namespace Mivolin.Integ
 
       // Presenters take their view when resolved, so each resolve makes a new one.
       container.Register(Component.For<CompletionPresenter>().LifestyleTransient());
+      container.Register(Component.For<ITerminalAdapterPresenter>().ImplementedBy<TerminalAdapterPresenter>().LifestyleTransient());
       return container;
     }
   }

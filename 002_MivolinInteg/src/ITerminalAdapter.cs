@@ -1,4 +1,6 @@
 using System.Runtime.InteropServices;
+using Mivolin.Integ.Domain;
+using Mivolin.Integ.Domain.RequestManagers.Requests;
 
 namespace Mivolin.Integ
 {
@@ -7,5 +9,7 @@ namespace Mivolin.Integ
     {
         void Pair();
         string GetTerminalInformation();
+        Transaction StartTransaction(TransactionRequest request);
+        Transaction ContinueLastTransaction(POSInformation posInformation);
     }
 }

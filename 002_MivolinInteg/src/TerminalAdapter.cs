@@ -1,10 +1,13 @@
+using System;
 using System.ComponentModel;
 using System.Runtime.InteropServices;
 using Mivolin.Common.Utility;
+using Mivolin.Integ.Domain;
 using Mivolin.Integ.Domain.RequestManagers;
 using Mivolin.Integ.Domain.RequestManagers.Requests;
 using Mivolin.Integ.Domain.RequestManagers.Responses;
 using Mivolin.Integ.Domain.Utilities;
+using Mivolin.Integ.UI;
 
 namespace Mivolin.Integ
 {
@@ -34,6 +37,37 @@ namespace Mivolin.Integ
     public string GetTerminalInformation()
     {
       return ((TerminalInformationResponse)Run(IoC.Resolve<ITerminalInfomationRequestManager>(), new Request())).TerminalName;
+    }
+
+    /// <summary>
+    /// Shows the transaction screen for the request and returns its transaction once the screen
+    /// closes; the request's BackgroundWorkerToReportEventsTo hands on the screen's reports.
+    /// </summary>
+    public Transaction StartTransaction(TransactionRequest request)
+    {
+      using (var form = new TerminalAdapterMainForm())
+      {
+        form.TransactionRequest = request;
+        form.ShowDialog();
+        return form.Transaction;
+      }
+    }
+
+    /// <summary>
+    /// Continues the last transaction from its saved details; a saved error is reported instead.
+    /// </summary>
+    public Transaction ContinueLastTransaction(POSInformation posInformation)
+    {
+      var config = IoC.Resolve<IMivolinConfigurationProvider>();
+      var request = new ContinueLastTransactionRequest(posInformation);
+      request.Transaction.ID = config.LastTransactionID;
+      StartRequestType type;
+      if (Enum.TryParse(config.LastTransactionType, out type)) request.StartTransactionType = type;
+      long amount;
+      if (long.TryParse(config.LastTransactionAmount, out amount)) request.LastTransactionAmount = amount;
+      if (long.TryParse(config.LastTransactionCashoutAmount, out amount)) request.LastTransactionCashOutAmount = amount;
+      if (!string.IsNullOrEmpty(config.LastTransactionError)) request.LastTransactionError = new Error(config.LastTransactionError);
+      return StartTransaction(request);
     }
 
     /// <summary>

@@ -10,7 +10,6 @@ using Mivolin.Integ.Domain;
 using Mivolin.Integ.Domain.Utilities;
 using System.Threading;
 using System.Runtime.InteropServices;
-using Mivolin.Integ.Domain.Utilities.Resources;
 using Mivolin.Integ.Domain.RequestManagers;
 using Mivolin.Integ.Domain.RequestManagers.Responses;
 using Mivolin.Integ.UI.Properties;
