@@ -1,4 +1,5 @@
 using System.Runtime.InteropServices;
+using Mivolin.Common.Settings;
 using Mivolin.Integ.Domain;
 using Mivolin.Integ.Domain.RequestManagers.Requests;
 
@@ -11,5 +12,7 @@ namespace Mivolin.Integ
         string GetTerminalInformation();
         Transaction StartTransaction(TransactionRequest request);
         Transaction ContinueLastTransaction(POSInformation posInformation);
+        ISettlementResult ManualSettlement();
+        IReport ReconciliationReport(ReconciliationReportName reportType, string yyyyMMdd, string format);
     }
 }

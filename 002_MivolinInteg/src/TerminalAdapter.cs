@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Runtime.InteropServices;
+using Mivolin.Common.Settings;
 using Mivolin.Common.Utility;
 using Mivolin.Integ.Domain;
 using Mivolin.Integ.Domain.RequestManagers;
@@ -68,6 +69,26 @@ namespace Mivolin.Integ
       if (long.TryParse(config.LastTransactionCashoutAmount, out amount)) request.LastTransactionCashOutAmount = amount;
       if (!string.IsNullOrEmpty(config.LastTransactionError)) request.LastTransactionError = new Error(config.LastTransactionError);
       return StartTransaction(request);
+    }
+
+    /// <summary>
+    /// Settles the terminal's business day; a failure comes back as the result's error.
+    /// </summary>
+    public ISettlementResult ManualSettlement()
+    {
+      var config = IoC.Resolve<IMivolinConfigurationProvider>();
+      var response = (SettlementResponse)Run(IoC.Resolve<IManualSettlementRequestManager>(), new Request());
+      if (response.ErrorOccurred) return new SettlementResult(response.Error, config.MerchantID, config.TerminalID);
+      return new SettlementResult(response.CurrentTerminalBusinessDay, response.Result, response.Message, config.MerchantID, config.TerminalID);
+    }
+
+    public IReport ReconciliationReport(ReconciliationReportName reportType, string yyyyMMdd, string format)
+    {
+      var config = IoC.Resolve<IMivolinConfigurationProvider>();
+      var request = new ReconciliationReportRequest.Builder().SetReportType(reportType).SetDate(yyyyMMdd).SetFormat(format).Build();
+      var response = (ReconciliationReportResponse)Run(IoC.Resolve<IReconciliationReportingRequestManager>(), request);
+      if (response.ErrorOccurred) return new Report(response.Error, yyyyMMdd, reportType.ToString(), config.MerchantID, config.TerminalID);
+      return new Report(response.Text, yyyyMMdd, reportType.ToString(), config.MerchantID, config.TerminalID);
     }
 
     /// <summary>

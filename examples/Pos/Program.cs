@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using Mivolin.Common.Settings;
 using Mivolin.Common.Utility;
 using Mivolin.Integ;
 using Mivolin.Integ.Domain;
@@ -21,7 +22,8 @@ namespace Pos
        Pos.exe purchase AMOUNT [CASHOUT] | refund AMOUNT | opentab LIMIT | continue
        Pos.exe easyclaim bulkbill|fullypaid|partpaid PAYLOAD true|false
        Pos.exe hpclaim PROVIDER SERVICETYPE ITEMS TOTAL PAYLOAD | hpcancel PROVIDER SERVICETYPE ITEMS TOTAL PAYLOAD REFTAG
-       (each transaction may end with: --pos VENDOR NAME VERSION [SITE])";
+       (each transaction may end with: --pos VENDOR NAME VERSION [SITE])
+       Pos.exe settle | report summary|detail|claims|payments yyyyMMdd txt|csv";
 
         [STAThread]
         public static int Main(string[] args)
@@ -59,6 +61,15 @@ namespace Pos
                             : new HealthpointTransactionRequest.CancelBuilder().SetRefTag(args[6]).SetServiceProviderInformation(new ServiceProviderInformation(args[2], args[1])).SetClaimDetails(new ClaimDetails(int.Parse(args[3]), long.Parse(args[4]))).SetPayload(args[5]).Build();
                         request.POSInformation = pos;
                         return Run(adapter, request);
+                    case "settle":
+                        var settlement = new TerminalAdapter().ManualSettlement();
+                        if (settlement.ErrorOccurred()) Console.WriteLine("Status: Error ({0})", settlement.GetError().GetErrorMessage());
+                        else Console.WriteLine("Business day: {0}\nResult: {1}\nMessage: {2}", settlement.GetCurrentTerminalBusinessDay(), settlement.GetResult(), settlement.GetMessage());
+                        return settlement.ErrorOccurred() ? 1 : 0;
+                    case "report":
+                        var report = new TerminalAdapter().ReconciliationReport((ReconciliationReportName)Enum.Parse(typeof(ReconciliationReportName), args[1], true), args[2], args[3]);
+                        Console.WriteLine("{0} report for {1}/{2} on {3}\nStatus: {4}\n{5}", report.GetName(), report.GetMerchantID(), report.GetTerminalID(), report.GetyyyyMMdd(), report.GetStatus(), report.GetText());
+                        return report.ErrorOccurred() ? 1 : 0;
                     case "continue":
                         return Print(new TerminalAdapter().ContinueLastTransaction(pos));
                     case "settings":
