@@ -17,7 +17,7 @@ namespace Mivolin.Common.Settings
         public const string TERMINAL_ID = ROOT + "TerminalID";
         public const string LOGGING_FILE_UPLOAD_URL = ROOT + "LogFileUploadURL";
         public const string SHARED_MID_AND_TIDS = ROOT + "SharedMidTids";
-        public const string UPDATE_LAST_RUN_TIME = @"HKEY_LOCAL_MACHINE\SOFTWARE\Mivolin\Updater\LastRunTime";
+        public const string UPDATE_LAST_RUN_TIME = ROOT + @"Updater\LastRunTime";
 
         public const string LAST_TRANSACTION_DETAIL = ROOT + "LastTransaction";
         public const string LAST_TRANSACTION_ID = "ID";
