@@ -39,6 +39,7 @@ namespace Mivolin.Integ
       container.AddComponent("manual.settlement.request.manager", typeof(IManualSettlementRequestManager), typeof(ManualSettlementRequestManager));
       container.AddComponent("reconciliation.report.request.manager", typeof(IReconciliationReportingRequestManager), typeof(ReconciliationReportRequestManager));
       container.AddComponent("transaction.status.request.manager", typeof(ITransactionStatusRequestManager), typeof(TransactionStatusRequestManager));
+      container.AddComponent("afterpay.purchase.request.manager", typeof(IAfterpayPurchaseRequestManager), typeof(AfterpayPurchaseRequestManager));
       container.AddComponent("afterpay.refund.request.manager", typeof(IAfterpayRefundRequestManager), typeof(AfterpayRefundRequestManager));
 
       container.AddComponent("com.caller", typeof(ICOMCaller), typeof(COMCaller));

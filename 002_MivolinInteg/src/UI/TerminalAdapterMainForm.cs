@@ -70,7 +70,9 @@ namespace Mivolin.Integ.UI
 
         private void EnablePayWithAfterpayPanel()
         {
-            if (Config.AfterpayEnabled && TransactionMeetsPayWithAfterpayPanelCriteria() && AtStageOfTransactionWhereAfterpayCanBegin())
+            // Once an Afterpay transaction has started the panel stays hidden, since its button is
+            // disabled from then on.
+            if (Config.AfterpayEnabled && !_startedAfterpayTransaction && TransactionMeetsPayWithAfterpayPanelCriteria() && AtStageOfTransactionWhereAfterpayCanBegin())
             {
                 _pnlPayWithAfterpay.Visible = true;
             }
@@ -272,6 +274,8 @@ namespace Mivolin.Integ.UI
                 _pnlServerInputErrorImage.Visible = true;
                 SetCurrentMessage(error.ErrorMessage);
                 this.Refresh();
+                // Mono's X11 driver sends the painting to the screen only while it processes events.
+                Application.DoEvents();
 
                 // This blocks the UI thread so the error stays on screen for the configured pause.
                 // The Refresh above paints it before the sleep.
@@ -401,6 +405,9 @@ namespace Mivolin.Integ.UI
                     {
                         startTransactionOperation = false;
                         pnlRefundSelection.Visible = true;
+                        // The presenter's transaction stays empty until the terminal starts, so it
+                        // takes the request's id for an Afterpay refund or a cancel here.
+                        Presenter.Transaction.ID = _transactionRequest.Transaction.ID;
                         _btnCancel.Enabled = true;
                     }
                 }
@@ -648,6 +655,10 @@ namespace Mivolin.Integ.UI
             {
                 _logger.Info("Unable to start Afterpay transaction");
                 DisplayStatus("Unable to start Afterpay transaction");
+                // ErrorOccurred has reported the error, but Mono Windows Forms ignores its Close
+                // while the Afterpay click keeps the form disabled, so it is closed again enabled.
+                this.Enabled = true;
+                Close();
             }
             else
             {

@@ -24,10 +24,7 @@ namespace Mivolin.Integ.Domain.RequestManagers
         {
             try
             {
-                // The cast assumes the caller only routes AfterpayRefundRequest here; any other
-                // Request type throws InvalidCastException, which this catch does not handle.
-                var afterpayRefundRequest = (AfterpayRefundRequest)request;
-                var bodyJson = JsonConvert.SerializeObject(afterpayRefundRequest.Body);
+                var bodyJson = JsonConvert.SerializeObject(Body(request));
                 var additionalHeaders = new NameValueCollection(3);
                 additionalHeaders.Add("Mivolin-Mid", _config.MerchantID);
                 additionalHeaders.Add("Mivolin-Tid", _config.TerminalID);
@@ -36,11 +33,8 @@ namespace Mivolin.Integ.Domain.RequestManagers
                 // taken at send time so it follows daylight-saving changes.
                 additionalHeaders.Add("Mivolin-User-Timezone-Offset", string.Format("{0:zzz}", DateTime.Now));
 
-                var httpResponse = _webRequestHelper.PostWebRequestLongTimeout(_config.AfterpayGatewayBaseURL + "/refund", bodyJson, additionalHeaders, "application/json");
-                var responseText = httpResponse.GetResponseText();
-                var response = JsonConvert.DeserializeObject<AfterpayRefundResponse>(responseText);
-                
-                return response;
+                var httpResponse = _webRequestHelper.PostWebRequestLongTimeout(_config.AfterpayGatewayBaseURL + Path, bodyJson, additionalHeaders, "application/json");
+                return ReadResponse(httpResponse.GetResponseText());
             }
             catch (WebRequestException webRequestException)
             {
@@ -48,11 +42,35 @@ namespace Mivolin.Integ.Domain.RequestManagers
                 // exception, unlike cancel or start transaction, so callers must inspect the
                 // response's error.
                 var error = LookupError(webRequestException);
-                var response = new AfterpayRefundResponse(error);
+                var response = ErrorResponse(error);
 
                 LogError(error.StatusCode);
                 return response;
             }
+        }
+
+        protected virtual string Path
+        {
+            get { return "/refund"; }
+        }
+
+        /// <summary>
+        /// The cast assumes the caller only routes AfterpayRefundRequest here; any other Request
+        /// type throws InvalidCastException, which ProcessRequest does not handle.
+        /// </summary>
+        protected virtual object Body(Request request)
+        {
+            return ((AfterpayRefundRequest)request).Body;
+        }
+
+        protected virtual Response ReadResponse(string responseText)
+        {
+            return JsonConvert.DeserializeObject<AfterpayRefundResponse>(responseText);
+        }
+
+        protected virtual Response ErrorResponse(Error error)
+        {
+            return new AfterpayRefundResponse(error);
         }
 
         protected override Error GetErrorForNetworkException(WebExceptionStatus webExceptionStatus)
@@ -81,9 +99,8 @@ namespace Mivolin.Integ.Domain.RequestManagers
 
         public override void LogCompleted(Response response, bool cancelled)
         {
-            // In this method "cancelled" marks a response that carries an error, and the cast
-            // assumes the response is an AfterpayRefundResponse.
-            _logger.InfoFormat("{0} Received (200){1}", RequestType, (cancelled ? ", but error occured: " + ((AfterpayRefundResponse) response).Error.ErrorMessage  : string.Empty));
+            // In this method "cancelled" marks a response that carries an error.
+            _logger.InfoFormat("{0} Received (200){1}", RequestType, (cancelled ? ", but error occured: " + response.Error.ErrorMessage  : string.Empty));
         }
         
         public override void LogError(string status, bool cancelled = false)
