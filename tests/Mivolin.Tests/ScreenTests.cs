@@ -225,6 +225,7 @@ namespace Mivolin.Tests
             if (error != null)
             {
                 Assert.Equal(error, transaction.Error.ErrorMessage);
+                Assert.Equal(purchase.Transaction.ID, transaction.Error.TransactionID);
                 Assert.Null(transaction.Result);
                 return;
             }

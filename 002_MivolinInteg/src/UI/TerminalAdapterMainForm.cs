@@ -377,6 +377,8 @@ namespace Mivolin.Integ.UI
             // new is started.
             if (_transactionRequest.LastTransactionError != null)
             {
+                // The error is reported for the saved transaction, which the presenter never starts.
+                Presenter.Transaction.ID = _transactionRequest.Transaction.ID;
                 this.ErrorOccurred(_transactionRequest.LastTransactionError);
             }
             else
