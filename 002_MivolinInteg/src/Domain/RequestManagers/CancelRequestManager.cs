@@ -18,21 +18,12 @@ namespace Mivolin.Integ.Domain.RequestManagers
         }
 
         /// <summary>
-        /// The service path must match the one used to start the transaction, so the same
-        /// easyclaim, healthpoint and default choice is repeated in SendInputRequestManager and
-        /// StartTransactionRequestManager.
+        /// The service path must match the one StartTransactionRequestManager started the
+        /// transaction under; ServicePath gives the same one to the input and status requests.
         /// </summary>
         public override Response ProcessRequest(Request request)
         {
-            var serviceUrl = "transactions";
-            if (request.Transaction.IsEasyclaim)
-            {
-                serviceUrl = "easyclaim";
-            }
-            else if (request.Transaction.IsHealthpoint)
-            {
-                serviceUrl = "healthpoint/claims";
-            }
+            var serviceUrl = ServicePath(request.Transaction);
             var url = string.Format("{0}{1}/{2}?key={3}",
                 _config.FullMivolinIntegrationServerUrl,
                 serviceUrl,

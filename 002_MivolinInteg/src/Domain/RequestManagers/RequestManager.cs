@@ -53,6 +53,16 @@ namespace Mivolin.Integ.Domain.RequestManagers
             }
         }
 
+        /// <summary>
+        /// Where a started transaction is read, answered and cancelled: easyclaim, healthpoint/claims
+        /// (both Healthpoint kinds) or transactions.
+        /// </summary>
+        protected static string ServicePath(Transaction transaction)
+        {
+            if (transaction.IsEasyclaim) return "easyclaim";
+            return transaction.IsHealthpoint ? "healthpoint/claims" : "transactions";
+        }
+
         protected Response Success()
         {
             return new Response();

@@ -20,15 +20,7 @@ namespace Mivolin.Integ.Domain.RequestManagers
         public override Response ProcessRequest(Request request) {
             var inputReq = (SendInputRequest)request;
 
-            var serviceUrl = "transactions";
-	        if (request.Transaction.IsEasyclaim)
-	        {
-		        serviceUrl = "easyclaim";
-	        }
-	        else if (request.Transaction.IsHealthpoint)
-	        {
-		        serviceUrl = "healthpoint/claims";
-	        }
+            var serviceUrl = ServicePath(request.Transaction);
             var url = string.Format("{0}{1}/{2}/input",
                 _config.FullMivolinIntegrationServerUrl,
                 serviceUrl,

@@ -24,21 +24,13 @@ namespace Mivolin.Integ.Domain.RequestManagers
         }
 
         /// <summary>
-        /// The same service path choice as CancelRequestManager and SendInputRequestManager, so
+        /// The same service path as CancelRequestManager and SendInputRequestManager, so
         /// both Healthpoint kinds are read under healthpoint/claims. A failure is returned as a
         /// response with an Error, not thrown, as the screen just reads again on its next tick.
         /// </summary>
         public override Response ProcessRequest(Request request)
         {
-            var serviceUrl = "transactions";
-            if (request.Transaction.IsEasyclaim)
-            {
-                serviceUrl = "easyclaim";
-            }
-            else if (request.Transaction.IsHealthpoint)
-            {
-                serviceUrl = "healthpoint/claims";
-            }
+            var serviceUrl = ServicePath(request.Transaction);
             var url = string.Format("{0}{1}/{2}?key={3}",
                 _config.FullMivolinIntegrationServerUrl,
                 serviceUrl,
