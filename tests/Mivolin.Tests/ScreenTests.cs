@@ -333,7 +333,7 @@ namespace Mivolin.Tests
                 }),
                 (presenter, v) => v.Has(last));
             Assert.Equal(new[] { "Status: Refund started - Amount: $12.50", answer == null ? null : question, last }.Where(call => call != null), view.Calls);
-            if (answer == null) Assert.False(view.Error.TransactionStarted);
+            if (answer != "Try Again") Assert.False(view.Error.TransactionStarted);
         }
 
         [Theory]

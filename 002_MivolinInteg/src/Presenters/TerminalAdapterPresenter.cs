@@ -84,13 +84,13 @@ namespace Mivolin.Integ.Presenters
       }
 
       var error = ErrorFrom(e.Error);
+      error.TransactionStarted = false;
       if (error.Severity == ErrorSeverity.AskRetry)
       {
         DisplayQuestion(new RetryQuestion(error.ErrorMessage, error, delegate { StartTransactionOperation(_request); }, _view.ErrorOccurred));
       }
       else
       {
-        error.TransactionStarted = false;
         _view.ErrorOccurred(error);
       }
     }

@@ -140,7 +140,7 @@ namespace Mivolin.Integ.Domain.Utilities
 				string systemDrive = Environment.GetEnvironmentVariable("SystemDrive");
 				// Without a stored path this falls back to a folder under the system drive, using
 				// Dir.Sep between the parts.
-				return GetConfigValue(RegistryKeys.FileWatcher.FOLDER_PATH, "", systemDrive + Dir.Sep + "Mivolin" + Dir.Sep + "FileWatcher");
+				return GetConfigValue(RegistryKeys.FileWatcher.FOLDER_PATH, systemDrive + Dir.Sep + "Mivolin" + Dir.Sep + "FileWatcher");
 			}
             set { SetConfigValue(RegistryKeys.FileWatcher.FOLDER_PATH, value); }
 		}
