@@ -243,6 +243,17 @@ namespace Mivolin.Tests
             Assert.Equal(result == "APPROVED" ? "VISA" : null, transaction.CardType);
         });
 
+        [Fact]
+        public void AContinuedRefundRunsOnTheTerminalWithoutTheRefundChoice() => WithAfterpay(true, () =>
+        {
+            var refund = Request(Refund, 1000);
+            IoC.Resolve<IStartTransactionRequestManager>().ProcessRequest(refund);
+            var request = new ContinueLastTransactionRequest(null) { StartTransactionType = Refund, LastTransactionAmount = 1000 };
+            request.Transaction.ID = refund.Transaction.ID;
+            var transaction = Screen(request);
+            Assert.Equal(new[] { refund.Transaction.ID, "APPROVED" }, new[] { transaction.ID, transaction.Result });
+        });
+
         // Records, for each message up to the question, whether "Pay with" or the refund choice showed.
         [Theory]
         [InlineData(true, Purchase, 0, "Purchase True|Swipe True|Signature False")]

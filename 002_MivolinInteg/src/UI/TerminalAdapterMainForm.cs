@@ -384,11 +384,11 @@ namespace Mivolin.Integ.UI
             else
             {
                 bool startTransactionOperation = true;
-                // For purchases the panel is shown from config alone, before any swipe-screen
-                // state exists. SetCurrentMessage refines it afterwards.
+                // For purchases the panel is shown from config and the request's criteria, before
+                // any swipe-screen state exists. SetCurrentMessage refines it afterwards.
                 if (_transactionRequest.TransactionType == StartRequestType.Purchase)
                 {
-                    if (Config.AfterpayEnabled)
+                    if (Config.AfterpayEnabled && TransactionMeetsPayWithAfterpayPanelCriteria())
                     {
                         _pnlPayWithAfterpay.Visible = true;
                         _logger.Info("Afterpay is enabled and at a stage of transaction where Afterpay can begin");
@@ -400,10 +400,10 @@ namespace Mivolin.Integ.UI
                 }
                 else if (_transactionRequest.TransactionType == StartRequestType.Refund)
                 {
-                    // On refunds with Afterpay enabled, the terminal is not started yet. The
-                    // operator first picks EFT or Afterpay in pnlRefundSelection, and Cancel is
+                    // On standard refunds with Afterpay enabled, the terminal is not started yet.
+                    // The operator first picks EFT or Afterpay in pnlRefundSelection, and Cancel is
                     // enabled for that choice.
-                    if (Config.AfterpayEnabled && AtStageOfTransactionWhereAfterpayCanBegin())
+                    if (Config.AfterpayEnabled && _transactionRequest.GetType() == typeof(StandardTransactionRequest) && AtStageOfTransactionWhereAfterpayCanBegin())
                     {
                         startTransactionOperation = false;
                         pnlRefundSelection.Visible = true;
@@ -727,8 +727,8 @@ namespace Mivolin.Integ.UI
             worker.DoWork += delegate
             {
                 // The transaction is marked as cancelled with empty references and no receipts,
-                // then sent to the till through TransactionComplete on the worker thread. The form
-                // closes on completion.
+                // then reported to the till on the worker thread. The form closes on completion,
+                // on the UI thread.
                 Transaction transaction = Presenter.Transaction;
                 transaction.Status = "COMPLETE";
                 transaction.Result = "CANCELLED";
@@ -738,7 +738,7 @@ namespace Mivolin.Integ.UI
                 transaction.TipCompletionReference = "";
                 transaction.ExtraData = "";
                 transaction.Receipts = new List<Receipt>();
-                this.TransactionComplete(transaction);
+                _backgroundWorkerToReportEventsTo.ReportTransactionComplete(transaction);
             };
             worker.RunWorkerAsync();
             worker.RunWorkerCompleted += delegate
@@ -864,7 +864,7 @@ namespace Mivolin.Integ.UI
                         receipts.Add(receiptReceived);
                         transaction.Receipts = receipts;
                     }
-                    this.TransactionComplete(transaction);
+                    _backgroundWorkerToReportEventsTo.ReportTransactionComplete(transaction);
                 };
                 worker.RunWorkerAsync();
                 worker.RunWorkerCompleted += delegate
@@ -915,7 +915,7 @@ namespace Mivolin.Integ.UI
                         receipts.Add(receiptReceived);
                         transaction.Receipts = receipts;
                     }
-                    this.TransactionComplete(transaction);
+                    _backgroundWorkerToReportEventsTo.ReportTransactionComplete(transaction);
                 };
                 worker.RunWorkerAsync();
                 worker.RunWorkerCompleted += delegate

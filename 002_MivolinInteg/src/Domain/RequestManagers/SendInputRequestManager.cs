@@ -27,9 +27,7 @@ namespace Mivolin.Integ.Domain.RequestManagers
                 inputReq.Transaction.ID
             );
 
-            // InputValue is placed in the form body without encoding, so values holding "&" or "="
-            // would split into extra fields.
-            var postData = string.Format("key={0}&input={1}", _config.TerminalKey, inputReq.InputValue);
+            var postData = string.Format("key={0}&input={1}", _config.TerminalKey, System.Uri.EscapeDataString(inputReq.InputValue));
 
             try
             {
