@@ -34,7 +34,7 @@ namespace Mivolin.Integ.Domain.Utilities.TelemetryFactory
         private static List<string> GetFrameworkVersionNumbers4_0AndBelow(string registryPathForFrameworkVersions)
         {
             List<string> versionList = new List<string>();
-            RegistryKey registryKey = Registry.LocalMachine.OpenSubKey(registryPathForFrameworkVersions);
+            using RegistryKey registryKey = Registry.LocalMachine.OpenSubKey(registryPathForFrameworkVersions);
 
             if (registryKey != null)
             {
@@ -42,7 +42,7 @@ namespace Mivolin.Integ.Domain.Utilities.TelemetryFactory
                 {
                     if (versionKeyName.StartsWith("v"))
                     {
-                        RegistryKey versionKey = registryKey.OpenSubKey(versionKeyName);
+                        using RegistryKey versionKey = registryKey.OpenSubKey(versionKeyName);
                         // This cast throws if a Version value is stored with a type other than
                         // string.
                         string version = (string)versionKey.GetValue("Version", "");
@@ -74,7 +74,7 @@ namespace Mivolin.Integ.Domain.Utilities.TelemetryFactory
                         {
                             foreach (string subKeyName in versionKey.GetSubKeyNames())
                             {
-                                RegistryKey subKey = versionKey.OpenSubKey(subKeyName);
+                                using RegistryKey subKey = versionKey.OpenSubKey(subKeyName);
                                 version = (string)subKey.GetValue("Version", "");
                                 if (version != "")
                                 {
@@ -116,7 +116,7 @@ namespace Mivolin.Integ.Domain.Utilities.TelemetryFactory
 
         private static string GetFrameworkVersionNumbers4_5Onwards(string registryPathForFrameworkVersions)
         {
-            RegistryKey ndpKey = Registry.LocalMachine.OpenSubKey(registryPathForFrameworkVersions + @"\v4\Full\");
+            using RegistryKey ndpKey = Registry.LocalMachine.OpenSubKey(registryPathForFrameworkVersions + @"\v4\Full\");
 
             if (ndpKey == null)
             {
