@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics.CodeAnalysis;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using Mivolin.Integ.Domain.RequestManagers.Requests;
@@ -17,7 +18,7 @@ using Timer = System.Windows.Forms.Timer;
 
 namespace Mivolin.Integ.UI
 {
-    [CoverageEx]
+    [ExcludeFromCodeCoverage]
     public partial class TerminalAdapterMainForm : TerminalAdapterMainFormBaseClassToMakeDesignerWork, ITerminalAdapterView
     {
         /// <summary>

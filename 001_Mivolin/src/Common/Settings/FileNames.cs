@@ -1,6 +1,8 @@
+using System.Diagnostics.CodeAnalysis;
+
 namespace Mivolin.Common.Settings
 {
-    [CoverageEx]
+    [ExcludeFromCodeCoverage]
     public static class FileNames
     {
         /// <summary>

@@ -1,8 +1,9 @@
+using System.Diagnostics.CodeAnalysis;
 using Mivolin.Common.Utility;
 
 namespace Mivolin.Integ.Domain.Printing
 {
-  [CoverageEx]
+  [ExcludeFromCodeCoverage]
   public static class MivolinPrintingErrorMessages
   {
     /// <summary>

@@ -1,3 +1,4 @@
+using System.Diagnostics.CodeAnalysis;
 using Mivolin.Integ.Domain.Printing;
 using Mivolin.Integ.Domain.Utilities;
 using Mivolin.Common.Utility;
@@ -5,7 +6,7 @@ using Mivolin.Common.Utility;
 
 namespace Mivolin.Integ.Domain.Printing
 {
-  [CoverageEx]
+  [ExcludeFromCodeCoverage]
   public class TransactionPrinter : ITransactionPrinter
   {
     /// <summary>

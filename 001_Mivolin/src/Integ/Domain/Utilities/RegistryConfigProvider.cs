@@ -1,3 +1,4 @@
+using System.Diagnostics.CodeAnalysis;
 using Microsoft.Win32;
 using Mivolin.Common.Utility;
 
@@ -6,7 +7,7 @@ namespace Mivolin.Integ.Domain.Utilities
     /// <summary>
     /// Registry-backed store; keys and value names are passed to RegistryEditor unchanged.
     /// </summary>
-    [CoverageEx]
+    [ExcludeFromCodeCoverage]
     public class RegistryConfigProvider : RegistryConfigProviderBase
 	{
 		private readonly RegistryEditor _registryEditor;

@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics.CodeAnalysis;
 using Mivolin.Common.IO;
 using Mivolin.Common.Settings;
 using Mivolin.Common.Utility;
@@ -10,7 +11,7 @@ namespace Mivolin.Integ.Domain.Utilities
     /// Base for settings stores; subclasses choose where values live, and every property here
     /// routes through the four abstract get/set methods.
     /// </summary>
-    [CoverageEx]
+    [ExcludeFromCodeCoverage]
     public abstract class RegistryConfigProviderBase
 	{
 	    private string[] settingsFileLines = null;

@@ -1,3 +1,4 @@
+using System.Diagnostics.CodeAnalysis;
 using Castle.Windsor;
 using Mivolin.Common.Network;
 using Mivolin.Common.Utility;
@@ -12,7 +13,7 @@ namespace Mivolin.Terminal.Adapter.Updater
     /// Registration names are fixed; UpdateRunner resolves tasks by type, so each task type must be
     /// registered exactly once.
     /// </summary>
-    [CoverageEx]
+    [ExcludeFromCodeCoverage]
     public static class ContainerBuilder
     {
         public static IWindsorContainer Build()
