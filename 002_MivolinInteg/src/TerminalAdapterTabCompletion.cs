@@ -75,7 +75,7 @@ namespace Mivolin.Integ
     /// <summary>
     /// Created on first use, so a logger is only built when a request is actually made.
     /// </summary>
-    private Mivolin.Integ.IAPILog Logger
+    private IAPILog Logger
     {
       get
       {

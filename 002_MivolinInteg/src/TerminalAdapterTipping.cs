@@ -22,7 +22,7 @@ namespace Mivolin.Integ
     private ICompletionPresenter _presenter;
     private IAPILog _logger = null;
 
-    private Mivolin.Integ.IAPILog Logger
+    private IAPILog Logger
     {
       get
       {

@@ -130,7 +130,7 @@ namespace Mivolin.Integ.UI
 
         #region ITerminalAdapterView Members
 
-        public Mivolin.Integ.Domain.RequestManagers.Requests.TransactionRequest TransactionRequest
+        public TransactionRequest TransactionRequest
         {
             set { _transactionRequest = value; }
         }
@@ -148,7 +148,7 @@ namespace Mivolin.Integ.UI
         }
 
         private MivolinBackgroundWorker _backgroundWorkerToReportEventsTo = null;
-        private Domain.RequestManagers.Requests.TransactionRequest _transactionRequest;
+        private TransactionRequest _transactionRequest;
         private volatile bool _errorOccurred = false;
         private volatile bool _startedAfterpayTransaction = false;
 
@@ -219,7 +219,7 @@ namespace Mivolin.Integ.UI
         private void StartSignatureTimers()
         {
             _beepTimer = new Timer();
-            _beepTimer.Tick += new EventHandler(PlayBeep);
+            _beepTimer.Tick += PlayBeep;
             _beepTimer.Interval = 30000;
             _beepTimer.Enabled = true;
             _beepTimer.Start();
@@ -637,7 +637,7 @@ namespace Mivolin.Integ.UI
                 // The terminal transaction is cancelled first. StartAfterpayTransaction runs only
                 // from the cancel worker's completion callback, so the two flows never drive the
                 // terminal at the same time.
-                Presenter.AttemptCancel(new RunWorkerCompletedEventHandler(StartAfterpayTransaction));
+                Presenter.AttemptCancel(StartAfterpayTransaction);
             }
             else
             {
@@ -673,13 +673,13 @@ namespace Mivolin.Integ.UI
                 if (startingRequest.TransactionType == StartRequestType.Refund)
                 {
                     AfterpayRefundForm refundForm = new AfterpayRefundForm(startingRequest.TransactionAmount);
-                    refundForm.FormClosed += new FormClosedEventHandler(AfterpayRefundFormClosed);
+                    refundForm.FormClosed += AfterpayRefundFormClosed;
                     refundForm.Show();
                 }
                 else if (startingRequest.TransactionType == StartRequestType.Purchase)
                 {
                     AfterpayPurchaseForm purchaseForm = new AfterpayPurchaseForm(startingRequest.TransactionAmount);
-                    purchaseForm.FormClosed += new FormClosedEventHandler(AfterpayPurchaseFormClosed);
+                    purchaseForm.FormClosed += AfterpayPurchaseFormClosed;
                     purchaseForm.Show();
                 }
             }
@@ -789,7 +789,7 @@ namespace Mivolin.Integ.UI
         /// The error is stored before the question is shown, so the OK answer is routed to
         /// HandleAfterpayError through OptionClicked.
         /// </summary>
-        private void ShowAfterpayErrorWithOKPrompt(Mivolin.Integ.Domain.Error error)
+        private void ShowAfterpayErrorWithOKPrompt(Error error)
         {
             _afterpayError = error;
             StartAfterpayErrorAcknowledgementTimer();
@@ -822,7 +822,7 @@ namespace Mivolin.Integ.UI
 
         private void AfterpayPurchaseCompleted(object sender, RunWorkerCompletedEventArgs runWorkerCompletedEventArgs)
         {
-            Domain.RequestManagers.Responses.AfterpayPurchaseResponse response = (AfterpayPurchaseResponse)runWorkerCompletedEventArgs.Result;
+            AfterpayPurchaseResponse response = (AfterpayPurchaseResponse)runWorkerCompletedEventArgs.Result;
             // A failed response leaves the form open behind an OK prompt. The error is reported
             // only when the prompt is acknowledged or times out.
             if (response.ErrorOccurred)
@@ -832,8 +832,7 @@ namespace Mivolin.Integ.UI
             }
             else
             {
-                string newReceipt = response.Receipt;
-                Receipt receiptReceived = new Receipt(newReceipt);
+                Receipt receiptReceived = new Receipt(response.Receipt);
                 // The receipt is sent to the till separately, and also attached to the
                 // transaction, only when receipts are integrated.
                 if (_transactionRequest.IntegratedReceipt)
@@ -877,7 +876,7 @@ namespace Mivolin.Integ.UI
 
         private void AfterpayRefundCompleted(object sender, RunWorkerCompletedEventArgs runWorkerCompletedEventArgs)
         {
-            Domain.RequestManagers.Responses.AfterpayRefundResponse response = (AfterpayRefundResponse)runWorkerCompletedEventArgs.Result;
+            AfterpayRefundResponse response = (AfterpayRefundResponse)runWorkerCompletedEventArgs.Result;
             // A failed response leaves the form open behind an OK prompt. The error is reported
             // only when the prompt is acknowledged or times out.
             if (response.ErrorOccurred)
@@ -887,8 +886,7 @@ namespace Mivolin.Integ.UI
             }
             else
             {
-                string newReceipt = response.Receipt;
-                Receipt receiptReceived = new Receipt(newReceipt);
+                Receipt receiptReceived = new Receipt(response.Receipt);
                 if (_transactionRequest.IntegratedReceipt)
                 {
                     NewReceiptReady(receiptReceived);
@@ -942,7 +940,7 @@ namespace Mivolin.Integ.UI
 
             StandardTransactionRequest startingRequest = (StandardTransactionRequest)_transactionRequest;
             AfterpayRefundForm refundForm = new AfterpayRefundForm(startingRequest.TransactionAmount);
-            refundForm.FormClosed += new FormClosedEventHandler(AfterpayRefundFormClosed);
+            refundForm.FormClosed += AfterpayRefundFormClosed;
             refundForm.Show();
         }
 

@@ -10,9 +10,9 @@ namespace Mivolin.Integ.Domain.Printing
   public class COMPrinter : ICOMPrinter
   {
     private readonly ICOMCaller _comCaller;
-    private readonly Mivolin.Integ.Domain.Utilities.IMivolinConfigurationProvider _config;
+    private readonly IMivolinConfigurationProvider _config;
 
-    public COMPrinter(Mivolin.Integ.Domain.Utilities.IMivolinConfigurationProvider config, ICOMCaller comCaller)
+    public COMPrinter(IMivolinConfigurationProvider config, ICOMCaller comCaller)
     {
       _config = config;
       _comCaller = comCaller;

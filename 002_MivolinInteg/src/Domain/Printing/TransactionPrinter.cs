@@ -14,9 +14,9 @@ namespace Mivolin.Integ.Domain.Printing
     /// </summary>
     public const string LOCAL = "POS";
     public const string TERMINAL = "TERMINAL";
-    private readonly Mivolin.Integ.Domain.Utilities.IMivolinConfigurationProvider _config;
+    private readonly IMivolinConfigurationProvider _config;
 
-    public TransactionPrinter(Mivolin.Integ.Domain.Utilities.IMivolinConfigurationProvider config)
+    public TransactionPrinter(IMivolinConfigurationProvider config)
     {
       _config = config;
     }

@@ -35,7 +35,7 @@ namespace Mivolin.Integ.Domain.RequestManagers.Requests
       _terminalID = terminalID;
       if (terminalID == "0")
       {
-        IMivolinConfigurationProvider config = Mivolin.Common.Utility.IoC.Resolve<Mivolin.Integ.Domain.Utilities.IMivolinConfigurationProvider>();
+        IMivolinConfigurationProvider config = IoC.Resolve<IMivolinConfigurationProvider>();
         _terminalID = config.TerminalID;
       }     
     }
