@@ -39,9 +39,7 @@ namespace Mivolin.Integ.Domain.RequestManagers
             // Parsing happens outside the try so that only web failures are mapped to Mivolin
             // errors.
             var pairingKey = XmlResponseTransformer.AttributeOrNodeValue(xmlDocument, "//result");  
-            var pairingResponse = new PairingResponse(pairingKey);
-
-            return pairingResponse;
+            return new PairingResponse(pairingKey);
         }
 
         protected override System.Collections.Generic.Dictionary<HttpStatusCode, Error> GetRequestSpecificErrors(WebRequestException webRequestException)

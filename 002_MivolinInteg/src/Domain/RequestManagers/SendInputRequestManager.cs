@@ -33,7 +33,7 @@ namespace Mivolin.Integ.Domain.RequestManagers
             {
                 // No timeout because input may be sent while the terminal is still waiting on the
                 // cardholder.
-                var httpResponse = _webRequestHelper.PostWebRequestNoTimeout(url, postData);
+                _webRequestHelper.PostWebRequestNoTimeout(url, postData);
             }
             catch (WebRequestException webRequestException)
             {

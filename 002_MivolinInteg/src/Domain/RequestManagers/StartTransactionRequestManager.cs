@@ -59,7 +59,7 @@ namespace Mivolin.Integ.Domain.RequestManagers
 				// Telemetry is attached to the request before posting so its headers can travel
 				// with the request.
 				request.Telemetry = _telemetryFactory.CreateTelemetry(request);
-				var httpResponse = _webRequestHelper.PostWebRequestLongTimeout(url, postData, request.ExtraHeaders);
+				_webRequestHelper.PostWebRequestLongTimeout(url, postData, request.ExtraHeaders);
             }
             catch (WebRequestException webRequestException)
             {

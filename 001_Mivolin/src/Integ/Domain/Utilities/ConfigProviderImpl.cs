@@ -70,8 +70,7 @@ namespace Mivolin.Integ.Domain.Utilities
             {
                 // An explicitly set id wins; null or empty falls back to the default from the
                 // active store. The set value is kept only in memory, not written to either store.
-                var mid = string.IsNullOrEmpty(_merchantID) ? DefaultMerchantID : _merchantID;
-                return mid;
+                return string.IsNullOrEmpty(_merchantID) ? DefaultMerchantID : _merchantID;
             }
             set
             {
@@ -83,8 +82,7 @@ namespace Mivolin.Integ.Domain.Utilities
         {
             get
             {
-                var tid = string.IsNullOrEmpty(_terminalID) ? DefaultTerminalID : _terminalID;
-                return tid;
+                return string.IsNullOrEmpty(_terminalID) ? DefaultTerminalID : _terminalID;
             }
             set
             {

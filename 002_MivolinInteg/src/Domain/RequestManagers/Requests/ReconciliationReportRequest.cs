@@ -102,8 +102,6 @@ namespace Mivolin.Integ.Domain.RequestManagers.Requests
       /// </summary>
       protected virtual void Validate()
       {
-        ReconciliationReportName reportType = _reconciliationReportRequest.ReportType;
-
         if (_reconciliationReportRequest.yyyyMMdd == null
             || _reconciliationReportRequest.Format == null)
           throw new ArgumentException("Object ReconciliationReportRequest was not instantiated correctly.");
