@@ -5,6 +5,6 @@ namespace Mivolin.Common.Utility
     /// </summary>
     public interface ICOMCaller
     {
-        void Call(string programID, string methodName, object obj);
+        void Call(string programID, string methodName, object argument);
     }
 }

@@ -8,10 +8,10 @@ namespace Mivolin.Common.Utility
     /// </summary>
     public class COMCaller : ICOMCaller
     {
-        public void Call(string programID, string methodName, object obj)
+        public void Call(string programID, string methodName, object argument)
         {
             var comObject = Interaction.CreateObject(programID);
-            Interaction.CallByName(comObject, methodName, CallType.Method, obj);
+            Interaction.CallByName(comObject, methodName, CallType.Method, argument);
         }
     }
 }

@@ -16,17 +16,17 @@ namespace Mivolin.Integ.Domain.RequestManagers
             get { return MivolinRequestType.ManualSettlement; }
         }
 
-        public override Response ProcessRequest(Request reportRequest)
+        public override Response ProcessRequest(Request request)
         {
             LogManualSettlementRequest();
 
             var merchantId = _config.MerchantID;
             var terminalId = _config.TerminalID;
 
-            if (reportRequest.MerchantInformationSupplied)
+            if (request.MerchantInformationSupplied)
             {
-                merchantId = reportRequest.MerchantID;
-                terminalId = reportRequest.TerminalID;
+                merchantId = request.MerchantID;
+                terminalId = request.TerminalID;
             }
 
             var serviceUrl = string.Format("{0}/{1}/{2}/",

@@ -341,9 +341,9 @@ namespace Mivolin.Integ.Domain.Utilities
             doc.Save(DEFAULT_CONFIG_FILE_PATH);
         }
 
-        private void AppendConfigElement(string elementName, XmlDocument xmlDocument, XmlElement configRoot)
+        private void AppendConfigElement(string elementName, XmlDocument xmlDocument, XmlElement parentElement)
         {
-            AppendConfigElement(elementName, elementName, xmlDocument, configRoot);
+            AppendConfigElement(elementName, elementName, xmlDocument, parentElement);
         }
 
         private void AppendConfigElement(string elementName, string configValueKeyName, XmlDocument xmlDocument, XmlElement parentElement)
